@@ -22,6 +22,7 @@ public class AdsController : MonoBehaviour
                         _lastVADay = DateTime.Now.DayOfYear;
                         VATimes = 0;
                     }
+                    VATimes++;
                 }
         });
     }

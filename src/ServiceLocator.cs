@@ -26,7 +26,7 @@ public class ServiceLocator : MonoBehaviour
             TimeController = gameObject.AddComponent<TimeController>();
         }
         ResourceLoader = new ResourceLoader();
-        (ResourceLoader as ResourceLoader).Initialize();
+        ResourceLoader.Initialize();
         LocationLoader = new LocationLoader();
         TutorialController = FindObjectOfType<TutorialController>();
         SceneController = FindObjectOfType<SceneController>();

@@ -34,7 +34,7 @@ namespace Minigame.Bugs
         public Text PointsText;
 
         /// <summary>
-        /// TapBug clamps this, so it is never below 1 once any bug has been tapped.
+        /// TapBug clamps this, so it is never below 0.
         /// </summary>
         private float _currentPoints;
 
@@ -131,13 +131,13 @@ namespace Minigame.Bugs
             {
                 _currentPoints++;
             }
-            // Example: from 0 points a wrong tap gives -1.5, which is raised to 1; a right tap
-            // from 1 gives 2.
-            _currentPoints = _currentPoints < 1 ? 1 : _currentPoints;
+            // Example: from 0 points a wrong tap gives -1.5, which is raised to 0; a right tap
+            // from 0 gives 1.
+            _currentPoints = _currentPoints < 0 ? 0 : _currentPoints;
             float seconds = _currentPoints*30;
             // Points are shown as a time at 30 seconds each: 2.5 points give 75 seconds, shown as
             // 1:15.
-            PointsText.text = string.Format("{0}:{1}", (int)(seconds/60), seconds % 60);
+            PointsText.text = string.Format("{0}:{1:00}", (int)(seconds/60), seconds % 60);
             return color == _currentColor ? "+" : "-";
         }
 
