@@ -288,7 +288,8 @@ public static class GameScenes
         mapType.Name = "Day";
         Host.RegisterAsset("Map/Types/Day", mapType);
 
-        var furniture = new[] { ("Default", "Simple", "Простой", 0), ("Oak", "Oak", "Дубовый", 10), ("Royal", "Royal", "Королевский", 25) };
+        // The tutorial's step 11 asks to buy a table; its step 6 may have spent 14 of the 15 milk a new game has.
+        var furniture = new[] { ("Default", "Simple", "Простой", 0), ("Oak", "Oak", "Дубовый", 1), ("Royal", "Royal", "Королевский", 25) };
         for (int i = 0; i < furniture.Length; i++)
         {
             var (name, english, russian, price) = furniture[i];

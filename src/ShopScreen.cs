@@ -43,6 +43,7 @@ public class ShopScreen : MonoBehaviour
                 return;
             profile.SpendPremium(table.Price);
             profile.UnlockFurniture(table.ID);
+            //the tutorial's "Buy a new table!": nothing else finishes it, and closing the shop goes on to step 12 only after it
             ServiceLocator.Instance.TutorialController.FinishStep(11);
         }
         profile.SetFutnitureSet(table.name);
