@@ -261,6 +261,9 @@ public static class GameScenes
         var ui = Ui("King UI", window.transform).transform;
         king.KingName = LocalLabel("Name", ui);
         king.KingState = LocalLabel("State", ui);
+        // Until his timer fires again (a saved king at work), the window shows him busy.
+        king.KingState.TextEnglish = "busy";
+        king.KingState.TextRussian = "работает";
         king.KingProgressText = Label("Time", ui);
         king.KingProgress = Picture("Progress", ui);
         king.CurrentFish = Label("Fish Count", ui);

@@ -95,6 +95,7 @@ public class KingController : MonoBehaviour
             KingItemGameObjects[i] = Instantiate(_king.KingStuff[i], _king.KingStuff[i].transform.localPosition, Constants.IdentityQuaternion, StuffContainer).gameObject;
             KingItemGameObjects[i].SetActive(ServiceLocator.Instance.Profile.IsKingItemActive(id, i));
             KingItemIcons[i].SetActive(ServiceLocator.Instance.Profile.IsKingItemOpened(id, i));
+            KingItemIcons[i].transform.GetChild(0).gameObject.SetActive(ServiceLocator.Instance.Profile.IsKingItemActive(id, i));
             if (!addedItem && ServiceLocator.Instance.Profile.IsKingItemOpened(id, i))
                 addedItem = true;
         }

@@ -30,11 +30,17 @@ public class KingWorkTimer : TimerObject
         TimeEnd = now;
     }
 
+    /// <summary>
+    /// Counts a feeding and starts a stretch of work of half the cycle. The second stretch is the cycle's
+    /// second half: it starts half a cycle back, so the king's progress bar goes on from the middle.
+    /// </summary>
     public void Feed()
     {
         FedTimes++;
-        TimeStart = ServiceLocator.Instance.TimeController.GetCurrentTime();
-        TimeEnd = TimeStart + (RealEnd - RealStart) / 2;
+        double now = ServiceLocator.Instance.TimeController.GetCurrentTime();
+        double cycle = RealEnd - RealStart;
+        TimeEnd = now + cycle / 2;
+        TimeStart = FedTimes == 1 ? now : TimeEnd - cycle;
         Resume();
     }
 

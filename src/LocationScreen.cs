@@ -14,8 +14,12 @@ public class LocationScreen : MonoBehaviour
         LocationName.TextRussian = location.NameRu;
     }
 
+    /// <summary>
+    /// Leaves the king's window, and the tutorial's finger over it.
+    /// </summary>
     public void HideKing()
     {
         Scene.SwitchToKing(false);
+        UIFinger.Instance.Kill(false);
     }
 }
