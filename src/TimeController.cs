@@ -41,9 +41,16 @@ public class TimeController : MonoBehaviour, ITimeController
         _timers.Clear();
     }
 
+    /// <summary>
+    /// A new subscriber (a location just opened) is handed the ended timers again, waiting ones too.
+    /// </summary>
     public void SubscribeToEvent(Action<TimerObject> handler)
     {
         _timerEnded += handler;
+        foreach (var timer in _timers)
+        {
+            timer.Resume();
+        }
     }
 
     public void Unsubscribe(Action<TimerObject> handler)

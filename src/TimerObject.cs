@@ -26,7 +26,7 @@ public class TimerObject
     /// <summary>
     /// Lets a waiting timer fire again.
     /// </summary>
-    protected void Resume()
+    internal void Resume()
     {
         IsWaiting = false;
     }

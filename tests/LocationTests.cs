@@ -125,6 +125,11 @@ public class LocationTests : GameTest
         EndSearch();
         Assert.True(Scene.TakeButton.activeSelf);
         Assert.All(Cats, c => Assert.False(c.IsWorking()));
+        Location.BackToMap();
+        Host.Run(2);
+        ServiceLocator.Instance.LocationLoader.GetMapController().SelectLocation(true, 0);
+        Host.Run(2);
+        Assert.True(Scene.TakeButton.activeSelf);
         StartGame();
         Assert.True(Scene.TakeButton.activeSelf);
 

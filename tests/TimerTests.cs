@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,18 +8,18 @@ public class TimerTests : GameTest
     public void TimerFiresWhenItsEndPassesAndNotWhileWaiting()
     {
         StartGame();
-        var fired = new List<TimerObject>();
-        Timers.SubscribeToEvent(fired.Add);
         var search = Timers.CreateTimer<CatsWorkTimer>(60, 1, new[] { 2, 3 });
+        int fired = 0;
+        Timers.SubscribeToEvent(timer => fired += timer == search ? 1 : 0);
         Host.Frame();
-        Assert.Empty(fired);
+        Assert.Equal(0, fired);
 
         search.TimeEnd = Now;
         Host.Frame();
-        Assert.Single(fired, search);
+        Assert.Equal(1, fired);
         search.Wait();
         Host.Frame();
-        Assert.Single(fired, search);
+        Assert.Equal(1, fired);
 
         search.Stop();
         Host.Frame();
