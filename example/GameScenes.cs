@@ -112,8 +112,9 @@ public static class GameScenes
         controller.MapScene = Go("Map Scene", map.transform);
         controller.Space = Go("Space", map.transform, typeof(SpriteRenderer));
         controller.Space.GetComponent<SpriteRenderer>().sprite = new Sprite("Space", 20, 20);
-        // Offsets that bring the centre of each location's area (pixels 300,300 and 600,300) to the screen's centre.
-        controller.CenterPositionOffsets = new[] { new Vector2(300f / MapWidth - 0.25f, 0.25f), new Vector2(600f / MapWidth - 0.25f, 0.25f) };
+        // Offsets that bring the centre of each location's area (pixels 783,450 and 570,300) to the screen's centre;
+        // the first one's is where a new game zooms in (MapController.Start: -0.38, -0.5, a whole turn off).
+        controller.CenterPositionOffsets = new[] { new Vector2(0.62f, 0.5f), new Vector2(0.25f + 120f / MapWidth, 0.25f) };
         controller.ReplacementShader = new Shader();
 
         var pin = Ui("Info Pin", canvas, typeof(InfoPin)).GetComponent<InfoPin>();
