@@ -475,11 +475,11 @@ public static class GameScenes
         game.LotteryTicket = Art("Ticket", prefab.transform, Vector3.zero);
         game.TicketLocale = new[] { new Sprite("Ticket"), new Sprite("Билет") };
         game.ValueSprites = new[] { new Sprite("Value 1"), new Sprite("Value 2"), new Sprite("Value 5") };
-        game.Cells = new ScratchCell[3];
-        game.Values = new SpriteRenderer[3];
-        for (int i = 0; i < 3; i++)
+        game.Cells = new ScratchCell[6];
+        game.Values = new SpriteRenderer[6];
+        for (int i = 0; i < 6; i++)
         {
-            var position = new Vector3(-1.5f + 1.5f * i, 0, 0);
+            var position = new Vector3(-1.5f + 1.5f * (i % 3), 0.75f - 1.5f * (i / 3), 0);
             game.Values[i] = Art($"Value {i}", prefab.transform, position);
             var cell = Go($"Cell {i}", prefab.transform, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(ScratchCell));
             cell.transform.localPosition = position;
