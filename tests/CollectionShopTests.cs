@@ -5,7 +5,6 @@ using Xunit;
 public class CollectionShopTests : GameTest
 {
     private static ShopScreen Shop => ServiceLocator.Instance.SceneController.ShopScreen;
-    private static LocationScene Scene => Location.GetComponent<LocationScene>();
 
     /// <summary>
     /// Starts a saved game at a tutorial step, after the tutorial's first searches found cat 3 and ten more of cat 2.

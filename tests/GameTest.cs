@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -18,6 +19,7 @@ public abstract class GameTest : IDisposable
     protected static ITimeController Timers => ServiceLocator.Instance.TimeController;
     protected static TutorialController Tutorial => ServiceLocator.Instance.TutorialController;
     protected static LocationController Location => ServiceLocator.Instance.LocationLoader.GetLocationController();
+    protected static LocationScene Scene => Location.GetComponent<LocationScene>();
     protected static LocationCat[] Cats => Location.CatsContainer.GetComponentsInChildren<LocationCat>();
     protected static double Now => Timers.GetCurrentTime();
 
@@ -38,6 +40,11 @@ public abstract class GameTest : IDisposable
         Assert.Empty(Host.Exceptions);
         Host.Reset();
         File.Delete(_prefs);
+    }
+
+    protected static int LitCrystals()
+    {
+        return Location.CrystalController.Crystals.Count(c => c.GetComponent<SpriteRenderer>().sprite == c.States[1]);
     }
 
     protected static string Shown(Component label)

@@ -50,7 +50,7 @@ public class KingTests : GameTest
         StartGame();
         Profile.AddFood(3);
         ShowKing();
-        var room = Location.GetComponent<LocationScene>().Room;
+        var room = Scene.Room;
         Assert.True(King.gameObject.activeSelf);
         Assert.False(room.activeSelf);
         Assert.Equal(("King 1", "hungry", "3"), (Shown(King.KingName), Shown(King.KingState), King.CurrentFish.text));

@@ -5,17 +5,11 @@ using Xunit;
 
 public class LocationTests : GameTest
 {
-    private static LocationScene Scene => Location.GetComponent<LocationScene>();
     private static RewardController Rewards => Location.GetComponent<RewardController>();
 
     private static string Animation(LocationCat cat)
     {
         return cat.GetComponent<SkeletonAnimation>().state.GetCurrent(0).Animation.Name;
-    }
-
-    private static int LitCrystals()
-    {
-        return Location.CrystalController.Crystals.Count(c => c.GetComponent<SpriteRenderer>().sprite == c.States[1]);
     }
 
     /// <summary>

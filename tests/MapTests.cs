@@ -103,7 +103,7 @@ public class MapTests : GameTest
         Assert.Equal(1f, Map.WorldCurveShader.GetFloat("_t2"));
         Assert.Equal(1, ServiceLocator.Instance.LocationLoader.GetLocationId());
         Assert.Equal("Location 2", Shown(Location.Screens.LocationName));
-        Assert.False(Location.GetComponent<LocationScene>().Navigation.transform.GetChild(1).gameObject.activeSelf);
+        Assert.False(Scene.Navigation.transform.GetChild(1).gameObject.activeSelf);
         var cats = ServiceLocator.Instance.ResourceLoader.GetLocation(1).CatsList.Take(2).Select(c => c.CatSkeleton);
         Assert.Equal(cats, Cats.Select(c => c.GetComponent<SkeletonAnimation>().skeletonDataAsset));
 

@@ -10,7 +10,6 @@ using Connect = Minigame.Connect.MapController;
 
 public class MinigameTests : GameTest
 {
-    private static LocationScene Scene => Location.GetComponent<LocationScene>();
     private static double End => Location.GetWorkTimer().TimeEnd;
 
     [Fact]
@@ -251,11 +250,6 @@ public class MinigameTests : GameTest
         if (bug != null)
             Host.Mouse(bug.gameObject, "OnMouseDown");
         return bug != null;
-    }
-
-    private static int LitCrystals()
-    {
-        return Location.CrystalController.Crystals.Count(c => c.GetComponent<SpriteRenderer>().sprite == c.States[1]);
     }
 
     // Runs until the minigame hides: its reward comes off the search, the countdown animates to it.
