@@ -122,7 +122,6 @@ public static class GameScenes
         pin.CatsCountText = Label("Cats", pin.transform);
         pin.KingCrownIcon = Picture("Crown", pin.transform);
         pin.CrownSprites = new[] { new Sprite("Crown Closed"), new Sprite("Crown Open") };
-        Ui("Visit Button", pin.transform);
         controller.InfoPin = Hidden(pin.gameObject).GetComponent<InfoPin>();
 
         controller.TutorialMessage = Hidden(Ui("Map Tutorial", canvas));
@@ -181,8 +180,6 @@ public static class GameScenes
             scene.MinigameCards[i] = card;
         }
         tutorial.SkipBreedingButton = Ui("Skip Button", scene.SearchPanel.transform);
-        Ui("Video Crystal Button", scene.SearchPanel.transform);
-        Ui("Video Finish Button", scene.SearchPanel.transform);
 
         scene.Navigation = Ui("Navigation", root.transform);
         foreach (var button in new[] { "Map", "King", "Collection", "Shop" })
@@ -195,7 +192,6 @@ public static class GameScenes
         scene.MinigameName = LocalLabel("Name", scene.MinigameInfoPanel.transform);
         scene.MinigameDescription = LocalLabel("Description", scene.MinigameInfoPanel.transform);
         scene.MinigameImage = Picture("Picture", scene.MinigameInfoPanel.transform);
-        Ui("Play Button", scene.MinigameInfoPanel.transform);
 
         scene.KingWindow = BuildKing(root.transform, controller);
 

@@ -38,7 +38,7 @@ namespace Spine
         private readonly Dictionary<int, Queue<TrackEntry>> _queued = new Dictionary<int, Queue<TrackEntry>>();
 
         /// <summary>Length of every animation, in seconds.</summary>
-        public const float Duration = 1f;
+        private const float Duration = 1f;
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {

@@ -20,7 +20,7 @@ namespace UnityEngine
         internal static string CurrentScene = "Main";
 
         /// <summary>Game time a frame lasts, in seconds.</summary>
-        public static float FrameLength = 1f / 30f;
+        internal static float FrameLength = 1f / 30f;
 
         /// <summary>The file PlayerPrefs are kept in; null keeps them in memory alone.</summary>
         public static string PrefsPath

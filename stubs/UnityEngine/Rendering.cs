@@ -96,11 +96,6 @@ namespace UnityEngine
             return (Color[])Pixels.Clone();
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return Pixels[Index(x, y)];
-        }
-
         public void SetPixel(int x, int y, Color color)
         {
             Pixels[Index(x, y)] = color;
