@@ -25,11 +25,6 @@ public class PopupController : MonoBehaviour
         Show("Not enough fish", "Не хватает рыбы");
     }
 
-    public void Close()
-    {
-        Popup.SetActive(false);
-    }
-
     private void Show(string english, string russian)
     {
         Popup.SetActive(true);
