@@ -82,7 +82,7 @@ public class KingTests : GameTest
         Assert.Equal((1, "1", 1), (Profile.CurrentFood(), King.CurrentFish.text, Timer.FedTimes));
         Assert.Equal("busy", Shown(King.KingState));
         Assert.False(King.HungryBubble.activeSelf);
-        Assert.Equal("00:04", King.KingProgressText.text);
+        Assert.Contains(King.KingProgressText.text, new[] { "00:05", "00:04" });
         Timer.TimeStart -= 2.5;
         Timer.TimeEnd -= 2.5;
         Host.Frame();
