@@ -303,6 +303,7 @@ public class KingController : MonoBehaviour
             RewardNameText.TextRussian = unlocked.NameRussian;
             KingItemGameObjects[start].SetActive(true);
             KingItemIcons[start].SetActive(true);
+            KingItemIcons[start].transform.GetChild(0).gameObject.SetActive(true);
             // AI object and it's icon become opened and active
             ServiceLocator.Instance.Profile.OpenKingItem(_id, start);
             ServiceLocator.Instance.Profile.ToggleKingItem(_id, start, true);

@@ -240,6 +240,9 @@ public class KingTests : GameTest
         }
         Assert.True(King.KingItemGameObjects[0].activeSelf);
         Assert.Equal("Item 1", Shown(King.RewardNameText));
+        King.ToggleItem(0);
+        Assert.False(King.KingItemGameObjects[0].activeSelf);
+        Assert.False(Profile.IsKingItemActive(0, 0));
 
         int before = Profile.CurrentMoney() + Profile.CurrentPremiumCurrency();
         FeedTwice();
