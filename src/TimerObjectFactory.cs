@@ -18,8 +18,6 @@ public static class TimerObjectFactory
             {
                 case nameof(CatsWorkTimer):
                     return JsonUtility.FromJson<CatsWorkTimer>(json);
-                case nameof(CatsMoveTimer):
-                    return JsonUtility.FromJson<CatsMoveTimer>(json);
                 case nameof(KingWorkTimer):
                     return JsonUtility.FromJson<KingWorkTimer>(json);
                 default:

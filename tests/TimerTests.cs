@@ -37,9 +37,10 @@ public class TimerTests : GameTest
     }
 
     [Fact]
-    public void SavedTimersComeBackAsTheirOwnTypes()
+    public void SavedTimersComeBackAsTheirOwnTypesButNotTheWanderingOne()
     {
         StartGame();
+        Timers.CreateTimer<CatsMoveTimer>(5);
         var search = Timers.CreateTimer<CatsWorkTimer>(600, 1, new[] { 2, 3 });
         var king = Timers.GetTimers().OfType<KingWorkTimer>().Single();
         king.FedTimes = 1;
@@ -52,7 +53,8 @@ public class TimerTests : GameTest
         Profile.LoadProfile();
 
         var timers = Timers.GetTimers();
-        Assert.Equal(count, timers.Count);
+        Assert.Equal(count - 1, timers.Count);
+        Assert.Empty(timers.OfType<CatsMoveTimer>());
         var loadedSearch = timers.OfType<CatsWorkTimer>().Single();
         Assert.Equal((1, search.TimeEnd), (loadedSearch.LocationID, loadedSearch.TimeEnd));
         Assert.Equal(new[] { 2, 3 }, loadedSearch.CatsID);
