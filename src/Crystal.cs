@@ -7,7 +7,7 @@ public class Crystal : MonoBehaviour {
 	private SpriteRenderer _renderer;
 
 	// Use this for initialization
-	void Start () {
+	void Awake () {
 		_renderer = GetComponent<SpriteRenderer>();
 	}
 

@@ -33,16 +33,16 @@ public class CrystalController : MonoBehaviour {
 
 	public void AddCrystal(int location) {
 		int percent = ServiceLocator.Instance.Profile.GetLocationPercent(location);
-		if (percent < 15) {
+		if (percent <= 15) {
 			percent = 16;
 		}
-		else if (percent < 50) {
+		else if (percent <= 50) {
 			percent = 51;
 		}
-		else if (percent < 75) {
+		else if (percent <= 75) {
 			percent = 76;
 		}
-		else if (percent < 95) {
+		else if (percent <= 95) {
 			percent = 96;
 		}
 		ServiceLocator.Instance.Profile.SetLocationPercent(location, percent);

@@ -111,6 +111,7 @@ public class LocationController : MonoBehaviour
         ActiveChair = null;
 
         _composer.SetState(LocationScene.LocationState.InProgress);
+        CrystalController.SetProbability(ServiceLocator.Instance.Profile.GetLocationPercent(_sceneID));
     }
 
     public void ShowCollection()

@@ -126,6 +126,7 @@ public class LocationTests : GameTest
         Assert.True(Scene.TakeButton.activeSelf);
         StartGame();
         Assert.True(Scene.TakeButton.activeSelf);
+        Assert.Equal(5, LitCrystals());
 
         int coins = Profile.CurrentMoney();
         var console = System.Console.Out;
@@ -208,6 +209,12 @@ public class LocationTests : GameTest
         Assert.Equal(new[] { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5 }, chances.Select(p =>
         {
             Location.CrystalController.SetProbability(p);
+            return LitCrystals();
+        }));
+        Assert.Equal(new[] { 2, 5 }, new[] { 15, 95 }.Select(p =>
+        {
+            Profile.SetLocationPercent(0, p);
+            Location.CrystalController.AddCrystal(0);
             return LitCrystals();
         }));
         Drag(Cats[0].gameObject, Location.Chairs[0].gameObject);
