@@ -70,7 +70,7 @@ public static class GameScenes
         uiFinger.KingPosition = new Vector3(0, 100, 0);
         Go("Finger", null, typeof(SpriteRenderer), typeof(global::Finger));
 
-        BuildMap(canvas);
+        BuildMap();
     }
 
     private static ShopScreen BuildShop(Transform canvas)
@@ -96,7 +96,7 @@ public static class GameScenes
         return Hidden(shop.gameObject).GetComponent<ShopScreen>();
     }
 
-    private static void BuildMap(Transform canvas)
+    private static void BuildMap()
     {
         var world = new Material("World Curve");
         var map = Go("Map", null, typeof(MapBuilder), typeof(MapController));
@@ -117,14 +117,14 @@ public static class GameScenes
         controller.CenterPositionOffsets = new[] { new Vector2(0.62f, 0.5f), new Vector2(0.25f + 120f / MapWidth, 0.25f) };
         controller.ReplacementShader = new Shader();
 
-        var pin = Ui("Info Pin", canvas, typeof(InfoPin)).GetComponent<InfoPin>();
+        var pin = Ui("Info Pin", controller.MapScene.transform, typeof(InfoPin)).GetComponent<InfoPin>();
         pin.LocationName = LocalLabel("Name", pin.transform);
         pin.CatsCountText = Label("Cats", pin.transform);
         pin.KingCrownIcon = Picture("Crown", pin.transform);
         pin.CrownSprites = new[] { new Sprite("Crown Closed"), new Sprite("Crown Open") };
         controller.InfoPin = Hidden(pin.gameObject).GetComponent<InfoPin>();
 
-        controller.TutorialMessage = Hidden(Ui("Map Tutorial", canvas));
+        controller.TutorialMessage = Hidden(Ui("Map Tutorial", controller.MapScene.transform));
         controller.TutorialMessageText = LocalLabel("Text", controller.TutorialMessage.transform);
     }
 

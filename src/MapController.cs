@@ -49,6 +49,7 @@ public class MapController : MonoBehaviour {
 		else {
 			_isActive = true;
 			MapScene.SetActive(true);
+			ServiceLocator.Instance.SceneController.ShowTopbar();
 			ServiceLocator.Instance.MainCamera.orthographic = false;
 			ServiceLocator.Instance.MainCamera.backgroundColor = Color.black;
 			LeanTween.value(gameObject,  _tweenCallback2, 1f, 0f, 1f)

@@ -43,7 +43,7 @@ public class MapTests : GameTest
     private static string Pin()
     {
         var pin = Map.InfoPin;
-        if (!pin.gameObject.activeSelf || pin.transform.localScale != Vector3.one)
+        if (!pin.gameObject.activeInHierarchy || pin.transform.localScale != Vector3.one)
             return "hidden";
         return $"{Shown(pin.LocationName)} {Shown(pin.CatsCountText)} {pin.KingCrownIcon.sprite.name}";
     }
@@ -70,8 +70,10 @@ public class MapTests : GameTest
         StartGame();
         Tutorial.FinishTutorial();
         StartGame();
+        Assert.False(ServiceLocator.Instance.SceneController.gameObject.activeSelf);
         Location.BackToMap();
         Host.Run(2);
+        Assert.True(ServiceLocator.Instance.SceneController.gameObject.activeSelf);
 
         var closed = AreaPoint(1);
         MoveMouse(closed, closed);
@@ -100,6 +102,7 @@ public class MapTests : GameTest
         Map.GoToLocation();
         Host.Run(3);
         Assert.False(Map.MapScene.activeSelf);
+        Assert.Equal("hidden", Pin());
         Assert.Equal(1f, Map.WorldCurveShader.GetFloat("_t2"));
         Assert.Equal(1, ServiceLocator.Instance.LocationLoader.GetLocationId());
         Assert.Equal("Location 2", Shown(Location.Screens.LocationName));
