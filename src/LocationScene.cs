@@ -60,6 +60,7 @@ public class LocationScene : MonoBehaviour
     public void SetSprites()
     {
         var loader = ServiceLocator.Instance.ResourceLoader;
+        loader.GetLocation(ServiceLocator.Instance.LocationLoader.GetLocationId());
         Background.sprite = loader.GetBackgroundSprite();
         Table.sprite = loader.GetTableAnimation().Frames[0];
         TableShadow.sprite = loader.GetTableShadowSprite();
