@@ -102,8 +102,6 @@ public static class GameScenes
         var map = Go("Map", null, typeof(MapBuilder), typeof(MapController));
         var builder = map.GetComponent<MapBuilder>();
         builder.Map = new[] { new Texture2D(MapWidth, MapHeight) { name = "Map 1" }, new Texture2D(MapWidth, MapHeight) { name = "Map 2" } };
-        builder.Pieces = new Texture2D[0];
-        builder.PiecePosition = new Vector2[0];
         builder.WorldMaterial = world;
 
         var controller = map.GetComponent<MapController>();
@@ -115,7 +113,6 @@ public static class GameScenes
         // Offsets that bring the centre of each location's area (pixels 783,450 and 570,300) to the screen's centre;
         // the first one's is where a new game zooms in (MapController.Start: -0.38, -0.5, a whole turn off).
         controller.CenterPositionOffsets = new[] { new Vector2(0.62f, 0.5f), new Vector2(0.25f + 120f / MapWidth, 0.25f) };
-        controller.ReplacementShader = new Shader();
 
         var pin = Ui("Info Pin", controller.MapScene.transform, typeof(InfoPin)).GetComponent<InfoPin>();
         pin.LocationName = LocalLabel("Name", pin.transform);
@@ -235,8 +232,6 @@ public static class GameScenes
         tutorial.GrayScale = new Material("Gray Scale");
         tutorial.BlackFade = Art("Black Fade", root.transform, Vector3.zero);
         Hidden(tutorial.BlackFade.gameObject);
-        tutorial.Cards = new GameObject[0];
-        tutorial.CardsSubInfo = new GameObject[0];
     }
 
     private static GameObject BuildKing(Transform root, LocationController location)
@@ -305,9 +300,6 @@ public static class GameScenes
             Host.RegisterAsset("Tables/" + name, table);
             var chair = ScriptableObject.CreateInstance<Chair>();
             chair.name = name;
-            chair.NameEng = english + " chair";
-            chair.NameRu = russian + " стул";
-            chair.Price = price;
             chair.ChairSprite = new Sprite(name + " Chair");
             Host.RegisterAsset("Chairs/" + name, chair);
         }
@@ -324,7 +316,6 @@ public static class GameScenes
             location.LocationID = id;
             location.NameEng = $"Location {id + 1}";
             location.NameRu = $"Локация {id + 1}";
-            location.name = location.NameEng;
             location.Minigames = minigames;
             location.CatsList = new Cat[9];
             for (int i = 0; i < 9; i++)
@@ -361,9 +352,7 @@ public static class GameScenes
             var item = Host.MakePrefab($"King {id + 1} Item {i + 1}", typeof(SpriteRenderer), typeof(KingObject));
             item.transform.localPosition = new Vector3(-2f + i, -1.5f, 0);
             var stuff = item.GetComponent<KingObject>();
-            stuff.ObjectSprite = new Sprite(item.name);
             stuff.IconSprite = new Sprite(item.name + " Icon");
-            stuff.IconStrokeSprite = new Sprite(item.name + " Stroke");
             stuff.NameEnglish = $"Item {i + 1}";
             stuff.NameRussian = $"Предмет {i + 1}";
             king.KingStuff[i] = stuff;

@@ -6,5 +6,5 @@ using UnityEngine;
 [CreateAssetMenu(fileName = "Animation", menuName = "Custom Objects/Animation File", order = 1)]
 public class AnimationFile : ScriptableObject
 {
-    public Sprite[] Frames;
+	public Sprite[] Frames;
 }

@@ -8,7 +8,6 @@ public interface IResourceLoader
     void Initialize();
     Location GetLocation(int id, int mapType = 0);
     void SelectTable(string table);
-    Table GetTable(string table);
     Table[] GetAllTables();
     Sprite GetBackgroundSprite();
     Sprite GetChairSprite();

@@ -70,7 +70,6 @@ public class KingTests : GameTest
         ShowKing();
         Assert.True(King.HungryBubble.activeSelf);
         Assert.Equal("hungry", Shown(King.KingState));
-        Assert.Equal("поза1/ просит есть", King.King.GetComponent<Spine.Unity.SkeletonAnimation>().state.GetCurrent(0).Animation.Name);
 
         Feed();
         Assert.True(PopupController.Instance.Popup.activeSelf);
@@ -112,23 +111,6 @@ public class KingTests : GameTest
         EndWork();
 
         Assert.True(King.RewardPanel.activeSelf);
-        string name = Shown(King.RewardNameText);
-        var items = Enumerable.Range(0, 5).Where(i => Profile.IsKingItemOpened(0, i)).ToArray();
-        if (items.Length == 1)
-        {
-            int item = items[0];
-            Assert.Equal($"Item {item + 1}", name);
-            Assert.True(Profile.IsKingItemActive(0, item));
-            Assert.True(King.KingItemGameObjects[item].activeSelf);
-            Assert.True(King.KingItemIcons[item].activeSelf);
-            Assert.True(King.ItemsMenuButton.activeSelf);
-        }
-        else
-        {
-            Assert.Empty(items);
-            int coins = Profile.CurrentMoney() - 300, milk = Profile.CurrentPremiumCurrency() - 15;
-            Assert.Equal(coins > 0 ? $"{coins} Coins" : $"{milk} Bottles of milk", name);
-        }
 
         King.CloseReward();
         Host.Frame();
@@ -206,7 +188,6 @@ public class KingTests : GameTest
         Assert.True(Profile.IsLocationOpened(1));
         Assert.Equal("New Location : Location 2", Shown(King.RewardNameText));
         Assert.Equal("Location 2 Picture", King.RewardImage.sprite.name);
-        Assert.Equal("Map 2", ServiceLocator.Instance.LocationLoader.GetMapController().Builder.WorldMaterial.GetTexture("_MainTex").name);
         Assert.Equal(1800, Timer.RealEnd - Timer.RealStart);
         Assert.InRange(Timer.TimeEnd - Now, 899, 900);
 

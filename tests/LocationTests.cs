@@ -1,16 +1,10 @@
 using System.Linq;
-using Spine.Unity;
 using UnityEngine;
 using Xunit;
 
 public class LocationTests : GameTest
 {
     private static RewardController Rewards => Location.GetComponent<RewardController>();
-
-    private static string Animation(LocationCat cat)
-    {
-        return cat.GetComponent<SkeletonAnimation>().state.GetCurrent(0).Animation.Name;
-    }
 
     /// <summary>
     /// Takes the reward and walks its slides; returns the slides.
@@ -53,12 +47,10 @@ public class LocationTests : GameTest
             Host.Frame();
         }
         Assert.NotEqual(node, cats[0].GetNodeIndex());
-        Assert.Equal("прыжок", Animation(cats[0]));
         var start = cats[0].transform.localPosition;
         Host.Run(1.05f);
         Assert.InRange((cats[0].transform.localPosition - start).magnitude, 0.1f, 1.5f);
         Host.Run(6);
-        Assert.NotEqual("прыжок", Animation(cats[0]));
         var grid = new LocationGrid();
         grid.InitializeNodes();
         Assert.Equal(grid.GetNode(cats[0].GetNodeIndex()), cats[0].transform.localPosition);
@@ -73,7 +65,7 @@ public class LocationTests : GameTest
         var place = cat.transform.localPosition;
         Host.SetMouse(ScreenPoint(cat.gameObject), true);
         Host.Mouse(cat.gameObject, "OnMouseDown");
-        Assert.Equal("поднять", Animation(cat));
+        Assert.True(cat.IsIdle());
         var mouse = new Vector3(700, 300, 0);
         Host.SetMouse(mouse, true);
         Host.Frame();

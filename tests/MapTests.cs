@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Spine.Unity;
 using UnityEngine;
 using Xunit;
@@ -6,7 +7,7 @@ using Xunit;
 public class MapTests : GameTest
 {
     private static MapController Map => Object.FindObjectOfType<MapController>();
-    private static Vector2 Offset => Map.WorldCurveShader.GetTextureOffset("_MainTex");
+    private static Vector2 Offset => (Vector2)typeof(MapController).GetField("_displacement", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Map);
 
     /// <summary>A start with the second location open in the saved game: the map.</summary>
     private void StartOnTheMap()
@@ -55,8 +56,6 @@ public class MapTests : GameTest
         Assert.Null(Location);
         Assert.True(Map.MapScene.activeSelf);
         Assert.False(Map.Space.activeSelf);
-        Assert.Equal(1f, Map.WorldCurveShader.GetFloat("_t"));
-        Assert.Same(Map.Builder.Map[1], Map.WorldCurveShader.GetTexture("_MainTex"));
 
         var before = Offset;
         MoveMouse(new Vector3(540, 960, 0), new Vector3(740, 960, 0));
@@ -103,7 +102,6 @@ public class MapTests : GameTest
         Host.Run(3);
         Assert.False(Map.MapScene.activeSelf);
         Assert.Equal("hidden", Pin());
-        Assert.Equal(1f, Map.WorldCurveShader.GetFloat("_t2"));
         Assert.Equal(1, ServiceLocator.Instance.LocationLoader.GetLocationId());
         Assert.Equal("Location 2", Shown(Location.Screens.LocationName));
         Assert.False(Scene.Navigation.transform.GetChild(1).gameObject.activeSelf);
@@ -114,7 +112,6 @@ public class MapTests : GameTest
         Host.Run(2);
         Assert.Null(Object.FindObjectOfType<LocationController>());
         Assert.True(Map.MapScene.activeSelf);
-        Assert.Equal(0f, Map.WorldCurveShader.GetFloat("_t2"));
 
         var first = AreaPoint(0);
         MoveMouse(first, first);

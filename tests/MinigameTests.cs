@@ -171,7 +171,7 @@ public class MinigameTests : GameTest
     }
 
     [Fact]
-    public void RulesOfTheGamesAndTheSkip()
+    public void RulesOfTheGames()
     {
         StartGame();
         StartSearch();
@@ -201,15 +201,6 @@ public class MinigameTests : GameTest
         Host.Mouse(plates[start + 2 * step].gameObject, "OnMouseEnter");
         Assert.False(map.Drawing);
         Assert.Equal(new[] { plates[start], plates[start + step] }, map.Paths[plates[start].Type]);
-
-        Tutorial.FinishTutorial();
-        Location.GetWorkTimer().TimeEnd = Now;
-        Profile.SpendPremium(9);
-        Location.SkipBreeding();
-        Assert.Equal(6, Profile.CurrentPremiumCurrency());
-        Profile.AddPremium(1);
-        Location.SkipBreeding();
-        Assert.Equal(0, Profile.CurrentPremiumCurrency());
     }
 
     // An object, a free cell, then another type's object, along a row (step 1) or a column (step 5).

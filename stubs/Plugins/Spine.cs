@@ -8,22 +8,10 @@ using UnityEngine;
 
 namespace Spine
 {
-    public class Animation
-    {
-        public Animation(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; }
-    }
-
     public class TrackEntry
     {
         internal bool loop;
         internal float time;
-
-        public Animation Animation { get; internal set; }
 
         public event AnimationState.TrackEntryDelegate Complete;
 
@@ -42,7 +30,7 @@ namespace Spine
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            var entry = new TrackEntry { Animation = new Animation(animationName), loop = loop };
+            var entry = new TrackEntry { loop = loop };
             _current[trackIndex] = entry;
             Queue(trackIndex).Clear();
             return entry;
@@ -50,7 +38,7 @@ namespace Spine
 
         public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
         {
-            var entry = new TrackEntry { Animation = new Animation(animationName), loop = loop };
+            var entry = new TrackEntry { loop = loop };
             if (_current.ContainsKey(trackIndex))
             {
                 Queue(trackIndex).Enqueue(entry);
@@ -60,11 +48,6 @@ namespace Spine
                 _current[trackIndex] = entry;
             }
             return entry;
-        }
-
-        public TrackEntry GetCurrent(int trackIndex)
-        {
-            return _current.TryGetValue(trackIndex, out var entry) ? entry : null;
         }
 
         internal void Update(float deltaTime)

@@ -170,7 +170,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Clears objects, scenes, assets, tweens, time, input and PlayerPrefs; Random starts again from its seed.</summary>
+        /// <summary>Clears objects, scenes, assets, tweens, time, input and PlayerPrefs; Random starts again from a fixed seed.</summary>
         public static void Reset()
         {
             Objects.Clear();

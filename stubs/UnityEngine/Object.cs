@@ -59,15 +59,6 @@ namespace UnityEngine
             {
                 go.DestroyHierarchy();
             }
-            else if (obj is Component component && component.gameObject != null)
-            {
-                component.gameObject.components.Remove(component);
-                component.destroyed = true;
-            }
-            else if (obj != null)
-            {
-                obj.destroyed = true;
-            }
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -95,10 +86,6 @@ namespace UnityEngine
 
         private static T Clone<T>(T original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation) where T : Object
         {
-            if (original is ScriptableObject || original is Sprite)
-            {
-                return original;
-            }
             GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var sources = new List<GameObject>();
@@ -196,10 +183,6 @@ namespace UnityEngine
         internal string scene;
 
         public Transform transform { get; internal set; }
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name, params Type[] components)
         {

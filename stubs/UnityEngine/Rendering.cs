@@ -1,7 +1,7 @@
 /*
  * Stand-in for Unity's renderers and graphics assets: SpriteRenderer, MeshRenderer, TextMesh,
  * Collider2D, Camera, Sprite, Texture2D, Material, Shader. Nothing is drawn: each keeps the values
- * the game gives it, and the camera maps screen pixels to world units.
+ * the game reads back (a material keeps none), and the camera maps screen pixels to world units.
  */
 using System.Collections.Generic;
 
@@ -121,10 +121,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
-        private readonly Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
-
         public Material(string name)
         {
             this.name = name;
@@ -132,11 +128,16 @@ namespace UnityEngine
 
         public int renderQueue { get; set; } = 2000;
 
-        public void SetFloat(string property, float value) => _floats[property] = value;
-        public float GetFloat(string property) => _floats.TryGetValue(property, out var v) ? v : 0f;
-        public void SetTexture(string property, Texture texture) => _textures[property] = texture;
-        public Texture GetTexture(string property) => _textures.TryGetValue(property, out var t) ? t : null;
-        public void SetTextureOffset(string property, Vector2 offset) => _offsets[property] = offset;
-        public Vector2 GetTextureOffset(string property) => _offsets.TryGetValue(property, out var o) ? o : Vector2.zero;
+        public void SetFloat(string property, float value)
+        {
+        }
+
+        public void SetTexture(string property, Texture texture)
+        {
+        }
+
+        public void SetTextureOffset(string property, Vector2 offset)
+        {
+        }
     }
 }

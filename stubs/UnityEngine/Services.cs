@@ -36,7 +36,7 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static int systemMemorySize => 4096;
+        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
     }
 
     public static class Debug
