@@ -3,7 +3,6 @@
  * Collider2D, Camera, Sprite, Texture2D, Material, Shader. Nothing is drawn: each keeps the values
  * the game reads back (a material keeps none), and the camera maps screen pixels to world units.
  */
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
