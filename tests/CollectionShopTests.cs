@@ -110,19 +110,11 @@ public class CollectionShopTests : GameTest
         for (int i = 0; i <= 16; i++)
             PlayerPrefs.SetInt($"Tutorial Step {i}", 1);
         StartGame();
-        var king = Location.KingController;
-        var timer = Timers.GetTimers().OfType<KingWorkTimer>().Single();
         Profile.AddFood(2);
-        Location.ShowKing();
-        for (int feeding = 0; feeding < 2; feeding++)
-        {
-            Host.Frame();
-            Drag(king.FishContainer.GetChild(0).gameObject, king.King);
-            timer.TimeEnd = Now;
-            Host.Frame();
-        }
+        ShowKing();
+        FeedTwice();
         Assert.True(Profile.IsLocationOpened(1));
-        king.CloseReward();
+        King.CloseReward();
         Shop.Open();
         Shop.Buy(0);
         Assert.Equal(new[] { "Default Table 0", "Location 1 Background" }, new[] { Scene.Table.sprite.name, Scene.Background.sprite.name });

@@ -23,6 +23,36 @@ public abstract class GameTest : IDisposable
     protected static LocationCat[] Cats => Location.CatsContainer.GetComponentsInChildren<LocationCat>();
     protected static double Now => Timers.GetCurrentTime();
 
+    protected static KingController King => Location.KingController;
+    protected static GameObject Fish => King.FishContainer.GetChild(0).gameObject;
+    protected static KingWorkTimer Timer => Timers.GetTimers().OfType<KingWorkTimer>().Single();
+
+    protected static void ShowKing()
+    {
+        Location.ShowKing();
+        Host.Frame();
+    }
+
+    protected static void Feed()
+    {
+        Drag(Fish, King.King);
+    }
+
+    /// <summary>The stretch of work is over: the timer fires.</summary>
+    protected static void EndWork()
+    {
+        Timer.TimeEnd = Now;
+        Host.Frame();
+    }
+
+    protected static void FeedTwice()
+    {
+        Feed();
+        EndWork();
+        Feed();
+        EndWork();
+    }
+
     /// <summary>
     /// Starts the game (new, or the saved one) and runs it for some seconds of game time.
     /// </summary>

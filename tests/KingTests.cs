@@ -4,36 +4,6 @@ using Xunit;
 
 public class KingTests : GameTest
 {
-    private static KingController King => Location.KingController;
-    private static GameObject Fish => King.FishContainer.GetChild(0).gameObject;
-    private static KingWorkTimer Timer => Timers.GetTimers().OfType<KingWorkTimer>().Single();
-
-    private static void ShowKing()
-    {
-        Location.ShowKing();
-        Host.Frame();
-    }
-
-    private static void Feed()
-    {
-        Drag(Fish, King.King);
-    }
-
-    /// <summary>The stretch of work is over: the timer fires.</summary>
-    private static void EndWork()
-    {
-        Timer.TimeEnd = Now;
-        Host.Frame();
-    }
-
-    private static void FeedTwice()
-    {
-        Feed();
-        EndWork();
-        Feed();
-        EndWork();
-    }
-
     /// <summary>Starts a saved game: tutorial steps up to the given one done, the profile changed as given.</summary>
     private void StartSaved(int step, System.Action change)
     {
