@@ -12,9 +12,9 @@ public class AdsController : MonoBehaviour
     {
         DordevelLocator.getPlugin().ShowRewardedVideoAd((result) =>
         {
+                callback.Invoke(result);
                 if (result)
                 {
-                    callback.Invoke(result);
                     Debug.Log($"Day: {DateTime.Now.DayOfYear}");
                     
                     if(_lastVADay != DateTime.Now.DayOfYear)

@@ -141,7 +141,7 @@ public class CardController : MonoBehaviour, IMinigame
                 currentCard++;
             }
 
-            if(currentCard == _cards.Length - 1)
+            if(currentCard == _cards.Length)
             {
                 _reset();
             }

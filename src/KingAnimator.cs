@@ -35,7 +35,7 @@ public class KingAnimator : MonoBehaviour {
 			_currentState = KingState.Hungry;
 		}
 		else {
-			_currentState = KingState.Resting;
+			_currentState = KingState.Sitting;
 		}
 	}
 
@@ -44,7 +44,7 @@ public class KingAnimator : MonoBehaviour {
 			_currentState = KingState.HasGift;
 		}
 		else {
-			_currentState = KingState.Resting;
+			_currentState = KingState.Sitting;
 		}
 	}
 	

@@ -382,6 +382,7 @@ public class LocationController : MonoBehaviour
             _minigameIdex = index;
             if (!buyed)
             {
+                Destroy(_currentMinigame);
                 _currentMinigame = Instantiate(minigameInfo.MinigameObject);
                 _currentMinigame.GetComponent<IMinigame>().Show(minigameInfo.Reward, OnMinigameEnd);
                 _composer.HideForMiniGame(true, null);

@@ -157,6 +157,7 @@ public class MapController : MonoBehaviour {
 					}
 				}
 			}
+			_clicked = false;
 
 			_previousPosition = (Vector2)Vector3.zero;
 		}

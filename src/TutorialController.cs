@@ -13,10 +13,11 @@ public class TutorialController : MonoBehaviour {
 		IsTutorialFinished = PlayerPrefs.GetInt("Tutorial Finished", 0) == 1;
 
 		_finished = new bool[40];
+		// A step's key holds 1 once it has started and 2 once it is finished.
 		for (int i = 0; i < _finished.Length; i++) {
-			_finished[i] = PlayerPrefs.GetInt(string.Format("Tutorial Step {0}", i), 0) == 1;
-			if (_finished[i]) {
-				_currentStep = i;
+			_finished[i] = PlayerPrefs.GetInt(string.Format("Tutorial Step {0}", i), 0) == 2;
+			if (PlayerPrefs.HasKey(string.Format("Tutorial Step {0}", i))) {
+				_currentStep = _finished[i] ? i + 1 : i;
 			}
 		}
 	}
@@ -37,7 +38,7 @@ public class TutorialController : MonoBehaviour {
 		}
 		if (_currentStep == step) {
 			Amplitude.Instance.logEvent("Tutorial Step Finished", new Dictionary<string, object>{ {"step", step} });
-			PlayerPrefs.SetInt(string.Format("Tutorial Step {0}", step), 1);
+			PlayerPrefs.SetInt(string.Format("Tutorial Step {0}", step), 2);
 			_finished[_currentStep] = true;
 			_currentStep++;
 			action?.Invoke();

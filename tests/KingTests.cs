@@ -146,6 +146,8 @@ public class KingTests : GameTest
         Assert.False(UIFinger.Instance.gameObject.activeSelf);
         EndWork();
         Feed();
+        StartGame(); // the feeding step is done: a restart goes on from the next step
+        ShowKing();
         EndWork();
         Assert.Equal("8 Bottles of milk", Shown(King.RewardNameText));
         Assert.Equal(23, Profile.CurrentPremiumCurrency());

@@ -70,7 +70,7 @@ public class MinigameTests : GameTest
             Host.Frame();
             ways.UnionWith(bugs.Select((bug, i) => Math.Sign(bug.transform.position.x - xs[i])));
             changes += y > -10 && cat.position.y == -10 ? 1 : 0;
-            if (taps < 4 && Tap(game, true))
+            if (taps < 4 && Tap(game, true) != null)
                 taps++;
         }
         Assert.Equal("2:00", Shown(game.PointsText));
@@ -118,6 +118,17 @@ public class MinigameTests : GameTest
         Host.Run(2.5f);
         Assert.Equal(new[] { 0f, 0f, 0f, 1f }, game.Cells.Take(4).Select(c => c.GetComponent<SpriteRenderer>().color.a));
         AssertEnded(game, end, values.Take(3).Sum());
+
+        // Shown again, the same ticket plays a new round and pays that round alone.
+        int second = -1;
+        game.gameObject.SetActive(true);
+        game.Show(0, reward => second = reward);
+        Host.Run(2.5f);
+        values = game.Values.Select(v => new[] { 1, 2, 5 }[Array.IndexOf(game.ValueSprites, v.sprite)]).ToArray();
+        foreach (var cell in game.Cells.Take(3))
+            Host.Mouse(cell.gameObject, "OnMouseEnter");
+        Host.Run(3.1f);
+        Assert.Equal(values.Take(3).Sum(), second);
     }
 
     [Fact]
@@ -187,8 +198,11 @@ public class MinigameTests : GameTest
         Host.Run(2);
         foreach (var (right, shown) in new[] { (true, "0:30"), (true, "1:00"), (false, "0:15"), (false, "0:00") })
         {
-            while (!Tap(bugs, right))
+            Bug bug;
+            while ((bug = Tap(bugs, right)) == null)
                 Host.Frame();
+            Assert.Equal(shown, Shown(bugs.PointsText));
+            Host.Mouse(bug.gameObject, "OnMouseDown"); // a tapped bug is gone: tapped again, it scores nothing
             Assert.Equal(shown, Shown(bugs.PointsText));
         }
 
@@ -233,14 +247,14 @@ public class MinigameTests : GameTest
         return game.GetComponentsInChildren<Bug>().Where(bug => bug.GetComponent<SpriteRenderer>().enabled).ToArray();
     }
 
-    // Taps a bug of the cat's colour, or of another; false if none is on screen.
-    private static bool Tap(BugsMiniGame game, bool right)
+    // Taps a bug of the cat's colour, or of another, and returns it; null if none is on screen.
+    private static Bug Tap(BugsMiniGame game, bool right)
     {
         int colour = Array.IndexOf(game.CatColors, game.CatcherCat.GetComponent<SpriteRenderer>().sprite);
         var bug = LiveBugs(game).FirstOrDefault(b => colour >= 0 && (b.Color == colour) == right);
         if (bug != null)
             Host.Mouse(bug.gameObject, "OnMouseDown");
-        return bug != null;
+        return bug;
     }
 
     // Runs until the minigame hides: its reward comes off the search, the countdown animates to it.

@@ -75,6 +75,10 @@ namespace Minigame.Bugs
 
         private void OnMouseDown()
         {
+            if (!_renderer.enabled)
+            {
+                return;
+            }
             _selfText.text = _controller.TapBug(Color);
             _renderer.enabled = false;
             _selfText.color = UnityEngine.Color.white;

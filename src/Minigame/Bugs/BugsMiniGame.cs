@@ -72,6 +72,8 @@ namespace Minigame.Bugs
             
             HideCat();
             _gameStart = Time.time;
+            _lastTime = Time.time;
+            _currentPoints = 0;
             _stringBuilder = new StringBuilder();
             Background.color = new Color(1f, 1f, 1f, 0f);
             LeanTween.alpha(Background.gameObject, 1, 0.8f).setEase(LeanTweenType.easeInOutCirc);

@@ -16,6 +16,7 @@ namespace Minigame.Scratch
         public void Initialize(int cellValue)
         {
             _cellValue = cellValue;
+            _activated = false;
             GetComponent<SpriteRenderer>().color = Color.white;
         }
 
@@ -41,6 +42,7 @@ namespace Minigame.Scratch
         private void OnMouseExit()
         {
             _isActive = false;
+            _lastPoint = Vector3.zero;
         }
 
         void IPointerUpHandler.OnPointerUp(PointerEventData eventData)

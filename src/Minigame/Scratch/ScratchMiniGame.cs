@@ -27,6 +27,7 @@ namespace Minigame.Scratch
             _resultCallback = resultCallback;
 
             _activatedCellsCount = 0;
+            _reward = 0;
 
             transform.position = new Vector3(12, 0, 0);
 
