@@ -15,8 +15,9 @@ public class TutorialController : MonoBehaviour {
 		_finished = new bool[40];
 		// A step's key holds 1 once it has started and 2 once it is finished.
 		for (int i = 0; i < _finished.Length; i++) {
-			_finished[i] = PlayerPrefs.GetInt(string.Format("Tutorial Step {0}", i), 0) == 2;
-			if (PlayerPrefs.HasKey(string.Format("Tutorial Step {0}", i))) {
+			int state = PlayerPrefs.GetInt(string.Format("Tutorial Step {0}", i), 0);
+			_finished[i] = state == 2;
+			if (state > 0) {
 				_currentStep = _finished[i] ? i + 1 : i;
 			}
 		}
