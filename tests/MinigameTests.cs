@@ -108,7 +108,8 @@ public class MinigameTests : GameTest
         var game = Play<ScratchMiniGame>(3, out double end);
         Host.Run(2.5f);
         Assert.Equal(0, game.transform.position.x);
-        var values = game.Values.Select(v => new[] { 1, 2, 5 }[Array.IndexOf(game.ValueSprites, v.sprite)]).ToArray();
+        int[] Values() => game.Values.Select(v => new[] { 1, 2, 5 }[Array.IndexOf(game.ValueSprites, v.sprite)]).ToArray();
+        var values = Values();
         foreach (var cell in game.Cells.Take(4))
         {
             Host.Mouse(cell.gameObject, "OnMouseEnter");
@@ -124,7 +125,7 @@ public class MinigameTests : GameTest
         game.gameObject.SetActive(true);
         game.Show(0, reward => second = reward);
         Host.Run(2.5f);
-        values = game.Values.Select(v => new[] { 1, 2, 5 }[Array.IndexOf(game.ValueSprites, v.sprite)]).ToArray();
+        values = Values();
         foreach (var cell in game.Cells.Take(3))
             Host.Mouse(cell.gameObject, "OnMouseEnter");
         Host.Run(3.1f);
