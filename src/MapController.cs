@@ -88,7 +88,7 @@ public class MapController : MonoBehaviour {
 		ResizeBackgroundToScreen();
 		WorldCurveShader.SetFloat("_t", 0f);
 		WorldCurveShader.SetFloat("_t2", 0f);
-		WorldCurveShader.SetFloat("_Proportions", (float)Screen.width/(float)Screen.height);
+		WorldCurveShader.SetFloat("_Proportions", (float)Screen.width/Screen.height);
 		_displacement = new Vector2(0.31f, -0.5f);
 		if (SystemInfo.systemMemorySize < 1111) {
 			WorldCurveShader.renderQueue = 1;
@@ -141,7 +141,7 @@ public class MapController : MonoBehaviour {
 			}
 
 			_vector += (Vector2)Input.mousePosition - _previousPosition;
-			_previousPosition = (Vector2)Input.mousePosition;
+			_previousPosition = Input.mousePosition;
 			_clicked = true;
 		}
 		else {
@@ -159,7 +159,7 @@ public class MapController : MonoBehaviour {
 			}
 			_clicked = false;
 
-			_previousPosition = (Vector2)Vector3.zero;
+			_previousPosition = Vector2.zero;
 		}
 
 		if (_centering) {

@@ -155,7 +155,7 @@ namespace Minigame.Bugs
             var height = Background.sprite.bounds.size.y;
 
             var worldScreenHeight = ServiceLocator.Instance.MainCamera.orthographicSize * 2.0f;
-            var worldScreenWidth = (worldScreenHeight / (float)Screen.height) * (float)Screen.width;
+            var worldScreenWidth = (worldScreenHeight / Screen.height) * Screen.width;
 
             // The larger ratio makes the sprite cover the screen in both directions. Example:
             // orthographic size 5 on a 1920x1080 screen gives a 17.78 by 10 world view, so a 10 by
