@@ -63,7 +63,7 @@ public class KingController : MonoBehaviour
         _kingAnimator = King.GetComponent<KingAnimator>();
         _kingAnimator.Initialize(kingAsset.KingSkeleton);
 
-        _locationController = ServiceLocator.Instance.LocationLoader.GetLocationController(); ;
+        _locationController = ServiceLocator.Instance.LocationLoader.GetLocationController();
 
         KingName.TextEnglish = _king.NameEn;
         KingName.TextRussian = _king.NameRu;
