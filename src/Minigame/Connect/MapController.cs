@@ -182,8 +182,8 @@ namespace Minigame.Connect
             // Starts as 0, 1, 2, 3 and is then passed to Shuffle.
             ObjectByType.Shuffle<int>();
 
-            var g = Random.Range(0, _maps.Count);
-            _map = _maps[g];
+            var level = Random.Range(0, _maps.Count);
+            _map = _maps[level];
             _w = _map[0].Length;
             _h = _map.Length;
 

@@ -200,16 +200,16 @@ namespace Minigame.Connect
                     if (_controller.Drawing)
                     {
                         _child.gameObject.SetActive(true);
-                        var type = _controller.LineFragments[0];
-                        float f = 0;
+                        var straightPiece = _controller.LineFragments[0];
+                        float angle = 0;
                         // A move that changes y is vertical, so the straight piece is turned 90
                         // degrees.
                         if (MapPosition.y != _controller.LastPoint.y)
                         {
-                            f = 90.0f;
+                            angle = 90.0f;
                         }
-                        _child.transform.localRotation = Quaternion.Euler(0, 0, f);
-                        _child.sprite = type;
+                        _child.transform.localRotation = Quaternion.Euler(0, 0, angle);
+                        _child.sprite = straightPiece;
                     }
                     
                     // A source point one step further in the same direction makes CalculateLine
