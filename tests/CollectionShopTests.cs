@@ -11,12 +11,11 @@ public class CollectionShopTests : GameTest
     /// </summary>
     private void StartAtStep(int step)
     {
-        StartGame();
-        Profile.UnlockCat(0, 2);
-        Profile.AddCats(0, 1, 10);
-        for (int i = 0; i <= step; i++)
-            PlayerPrefs.SetInt($"Tutorial Step {i}", 1);
-        StartGame();
+        StartSaved(step, () =>
+        {
+            Profile.UnlockCat(0, 2);
+            Profile.AddCats(0, 1, 10);
+        });
     }
 
     /// <summary>
@@ -107,9 +106,7 @@ public class CollectionShopTests : GameTest
         Assert.Equal(new[] { "Oak Table 0", "Oak Chair" }, Furniture());
         Shop.Close();
 
-        for (int i = 0; i <= 16; i++)
-            PlayerPrefs.SetInt($"Tutorial Step {i}", 1);
-        StartGame();
+        StartSaved(16);
         Profile.AddFood(2);
         ShowKing();
         FeedTwice();

@@ -65,6 +65,16 @@ public abstract class GameTest : IDisposable
         Host.Run(seconds);
     }
 
+    /// <summary>Starts a saved game at a tutorial step (each step up to it saved as started), the profile changed as given.</summary>
+    protected void StartSaved(int step, Action change = null)
+    {
+        StartGame();
+        for (int i = 0; i <= step; i++)
+            PlayerPrefs.SetInt($"Tutorial Step {i}", 1);
+        change?.Invoke();
+        StartGame();
+    }
+
     public void Dispose()
     {
         Assert.Empty(Host.Exceptions);

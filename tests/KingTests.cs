@@ -4,16 +4,6 @@ using Xunit;
 
 public class KingTests : GameTest
 {
-    /// <summary>Starts a saved game: tutorial steps up to the given one done, the profile changed as given.</summary>
-    private void StartSaved(int step, System.Action change)
-    {
-        StartGame();
-        for (int i = 0; i <= step; i++)
-            PlayerPrefs.SetInt($"Tutorial Step {i}", 1);
-        change();
-        StartGame();
-    }
-
     [Fact]
     public void KingsWindowShowsHisNameStateAndFishAndHideKingLeavesIt()
     {

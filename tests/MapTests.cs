@@ -124,10 +124,7 @@ public class MapTests : GameTest
     [Fact]
     public void TutorialCentresTheNewLocationAndEndsWithItsFirstSearch()
     {
-        StartGame();
-        for (int step = 0; step <= 17; step++)
-            PlayerPrefs.SetInt($"Tutorial Step {step}", 1);
-        StartGame();
+        StartSaved(17);
         Profile.UnlockLocation(1);
         Location.BackToMap();
         Host.Run(2);
